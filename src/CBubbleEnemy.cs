@@ -1,0 +1,25 @@
+using UnityEngine;
+using static UnityEngine.GraphicsBuffer;
+
+/// <summary>
+/// Adds no behaviour to CBaseEnemy.
+/// </summary>
+public class CBubbleEnemy : CBaseEnemy
+{
+
+    public override void Start()
+    {
+        base.Start();
+    }
+
+    public override void FixedUpdate()
+    {
+        base.FixedUpdate();
+    }
+
+    public override void Move() 
+    { 
+        base.Move();
+
+    }
+}
