@@ -284,7 +284,7 @@ public class CGameManager : MonoBehaviour
         var resolution = Screen.resolutions[resolutionValue];
 
         // zastosuj zmiany na rozdzielczo��.
-        Screen.SetResolution(resolution.width, resolution.height, m_WindowedToggle.isOn);
+        Screen.SetResolution(resolution.width, resolution.height, !m_WindowedToggle.isOn);
 
         // apply the volume settings.
         m_flSfxVolume = m_SfxVolumeSlider.value;
