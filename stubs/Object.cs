@@ -100,8 +100,6 @@ namespace UnityEngine
         public bool activeInHierarchy => m_bActive && (transform.m_Parent is null || transform.m_Parent.gameObject.activeInHierarchy);
         public void SetActive(bool value) => m_bActive = value;
 
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-
         public Component AddComponent(Type componentType)
         {
             var component = (Component)Activator.CreateInstance(componentType);
