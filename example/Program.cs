@@ -40,7 +40,7 @@ public static class Program
         method.Invoke(Manager, method.GetParameters().Select(p => p.DefaultValue).ToArray());
     }
 
-    public static void Frames(float flSeconds)
+    private static void Frames(float flSeconds)
     {
         for (int i = 0; i < Math.Round(flSeconds / Engine.mk_flFrameTime) && !Application.s_bQuitting; ++i)
             Engine.Frame();

@@ -20,7 +20,7 @@ public static class CScenes
     /// <summary>
     /// Fills a serialized field, as the scene file does.
     /// </summary>
-    public static void Set(object target, string szField, object value) => target.GetType().GetField(szField, mk_Fields).SetValue(target, value);
+    private static void Set(object target, string szField, object value) => target.GetType().GetField(szField, mk_Fields).SetValue(target, value);
 
     private static T Add<T>(string szName, Component parent, bool bActive = true) where T : Component
     {
