@@ -214,10 +214,18 @@ public class CBaseCharacter : MonoBehaviour
         }
     }
 
+    // Overlapping flashes keep the colour from before the first one and restore it when the last
+    // one ends.
+    private Color m_clrOldColor;
+    private int m_iFlashes = 0;
+
     private IEnumerator FlashSpriteRed()
     {
         // zapisz kolor.
-        var clrOldColor = m_CharacterSprite.color;
+        if (m_iFlashes++ == 0)
+        {
+            m_clrOldColor = m_CharacterSprite.color;
+        }
 
         // zmie� kolor sprite'a na czerwony.
         m_CharacterSprite.color = Color.red;
@@ -225,7 +233,10 @@ public class CBaseCharacter : MonoBehaviour
         yield return new WaitForSeconds(0.2f);
 
         // przywr� kolor sprite'a.
-        m_CharacterSprite.color = clrOldColor;
+        if (--m_iFlashes == 0)
+        {
+            m_CharacterSprite.color = m_clrOldColor;
+        }
     }
 
     private IEnumerator DelayKY()

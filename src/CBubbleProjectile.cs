@@ -89,7 +89,7 @@ public class CBubbleProjectile : MonoBehaviour
         }
 
         // skorzystaj z pozycji gracza, oraz zmodyfikuj ca�� pr�dko�� na podstawie przekazanych warto�ci.
-        m_Rigidbody.linearVelocity = (vecTargetPos - (Vector2)m_Owner.transform.position) * (m_flBaseSpeed * flSpeedModifier);
+        m_Rigidbody.linearVelocity = (vecTargetPos - (Vector2)transform.position) * (m_flBaseSpeed * flSpeedModifier);
 
         // uniewidocznij pierwsze collision warstw.
         StartCoroutine(ReenableCollisions());

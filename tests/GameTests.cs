@@ -68,6 +68,11 @@ public class GameTests : CGameTest
         Run("wait 0.4");
         Assert.False(bubble);
         Assert.Equal("sfx_bubblepop", Find<AudioSource>().clip.name);
+
+        // from an origin override the bubble flies toward the target from that point.
+        var aimed = NewBubble();
+        aimed.ShootProjectile(m_Player, new Vector2(12.0f, 3.0f), 1.0f, new Vector2(10.0f, 3.0f));
+        Assert.Equal(new Vector2(13.0f, 0.0f), aimed.GetComponent<Rigidbody2D>().linearVelocity);
     }
 
     [Fact]
@@ -93,6 +98,8 @@ public class GameTests : CGameTest
         Assert.Contains("34 HP od Sheriff", m_Log.ToString());
         Assert.False(Hit(m_Boss, m_Player));
         Assert.Equal(46, m_Player.m_iHealth);
+        Run("wait 0.3"); // two hits within one flash: the sprite's own colour comes back.
+        Assert.Equal(Color.white, m_Player.m_CharacterSprite.color);
         Hit(m_Player, m_Player);
         var untagged = Hit(m_Sheriff, m_Sheriff);
         untagged.gameObject.tag = "Untagged";
