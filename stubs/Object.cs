@@ -240,11 +240,4 @@ namespace UnityEngine
     public class SerializeField : Attribute
     {
     }
-
-    /// <summary>
-    /// Empty: only named by a using directive in the game's scripts.
-    /// </summary>
-    public class GraphicsBuffer
-    {
-    }
 }
