@@ -165,7 +165,7 @@ public class CBaseCharacter : MonoBehaviour
                 case DamageType.DMG_MELEE:
                     DisableTriggers();
                     m_Rigidbody.AddForce(Vector2.down * 5.0f, ForceMode2D.Impulse);
-                    StartCoroutine(DelayKY());
+                    StartCoroutine(DestroyAfterDelay());
                     break;
                 case DamageType.DMG_FALLOFF:
                 default:
@@ -186,7 +186,7 @@ public class CBaseCharacter : MonoBehaviour
                     {
                         DisableTriggers();
                         m_Rigidbody.AddForce(Vector2.down * 5.0f, ForceMode2D.Impulse);
-                        StartCoroutine(DelayKY());
+                        StartCoroutine(DestroyAfterDelay());
                         break;
                     }
                    
@@ -238,7 +238,7 @@ public class CBaseCharacter : MonoBehaviour
         }
     }
 
-    private IEnumerator DelayKY()
+    private IEnumerator DestroyAfterDelay()
     {
         yield return new WaitForSeconds(3);
         if (this is not PlayerController) { Destroy(this.gameObject); }
