@@ -163,7 +163,7 @@ public class CBaseCharacter : MonoBehaviour
                 // Melee deaths turn off solid colliders and push the body down, then remove it
                 // after three seconds.
                 case DamageType.DMG_MELEE:
-                    DisableTriggers();
+                    DisableSolidColliders();
                     m_Rigidbody.AddForce(Vector2.down * 5.0f, ForceMode2D.Impulse);
                     StartCoroutine(DestroyAfterDelay());
                     break;
@@ -179,12 +179,12 @@ public class CBaseCharacter : MonoBehaviour
                     // jedyny przypadek w kt�rym to mo�emy zrobi� to jak jeste�my z gracza.
                     if (stDamageInfo.m_Attacker is not CShooterEnemy && stDamageInfo.m_Attacker is not CBossEnemy || this is CBossEnemy)
                     {
-                        DisableTriggers();
+                        DisableSolidColliders();
                         StartCoroutine(HandleBubbleDamage(stDamageInfo));
                     }
                     else
                     {
-                        DisableTriggers();
+                        DisableSolidColliders();
                         m_Rigidbody.AddForce(Vector2.down * 5.0f, ForceMode2D.Impulse);
                         StartCoroutine(DestroyAfterDelay());
                         break;
@@ -199,7 +199,7 @@ public class CBaseCharacter : MonoBehaviour
     /// Triggers stay on so the object still gets trigger events; only solid colliders are turned
     /// off so the dead body falls through.
     /// </summary>
-    public void DisableTriggers()
+    public void DisableSolidColliders()
     {
         // wy��cz collidery nie b�d�ce triggerami, bo inaczej bez sensu aplikujemy obro�enia.
         Collider2D[] colliders = gameObject.GetComponentsInChildren<Collider2D>();
