@@ -79,7 +79,7 @@ public class CBubbleProjectile : MonoBehaviour
         m_Owner = owner;
 
         // startujemy z pozycji w��a�iciela.
-        if (vecOriginPosOverride != new Vector2(0.0f, 0.0f))
+        if (vecOriginPosOverride != Vector2.zero)
         {
             transform.position = vecOriginPosOverride;
         }
