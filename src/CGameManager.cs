@@ -280,8 +280,7 @@ public class CGameManager : MonoBehaviour
     /// </summary>
     public void OnSettingsApply()
     {
-        int resolutionValue = m_Resolutions.value;
-        var resolution = Screen.resolutions[resolutionValue];
+        var resolution = Screen.resolutions[m_Resolutions.value];
 
         // zastosuj zmiany na rozdzielczo��.
         Screen.SetResolution(resolution.width, resolution.height, !m_WindowedToggle.isOn);
